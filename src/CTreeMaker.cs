@@ -190,8 +190,10 @@ class CTreeMaker
         for (int i = (int)CI.plus; i <= (int)CI.log; i++)
         {
             count_bracket = 0;
-            // Scans left to right and takes the first match. So "10 - 5 - 2" splits at the first
-            // minus, giving 10 - (5 - 2) = 7.
+            position = -1;
+            // Scans left to right and takes the first match. Minus and divide group from the left,
+            // so for them a later match that follows an operand (the token before it is not one of
+            // + - * /) takes its place: "10 - 5 - 2" splits at the last minus, giving (10 - 5) - 2 = 3.
             for (int j = ot; j < to; j++)
             {
                 if (GetCI(j).type == (int)CI.bracket_left)
@@ -202,10 +204,16 @@ class CTreeMaker
                 if (count_bracket == 0)
                     if (GetCI(j).type == i)
                     {
-                        type = i;
-                        position = j;
-                        return;
+                        if (position < 0 || GetCI(j - 1).type > (int)CI.divide)
+                            position = j;
+                        if (i != (int)CI.minus && i != (int)CI.divide)
+                            break;
                     }
+            }
+            if (position >= 0)
+            {
+                type = i;
+                return;
             }
         }
         throw new Exception("не найден оператор от: " + ot + " до " + to);

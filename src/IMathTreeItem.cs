@@ -193,15 +193,15 @@ class CCodeItem
     }
     /// <summary>
     /// Builds the value from the digits one at a time, with no culture-dependent parsing. For
-    /// example, "12.5" gives 0.1*5 + 12 = 12.5. The whole part is an int, so very long integer
-    /// parts overflow.
+    /// example, "12.5" gives 0.1*5 + 12 = 12.5. The whole part is a double, so long integer parts
+    /// do not overflow.
     /// </summary>
     private double MyAToDouble(string name)
     {
         int num = 0;
         int i = 0;
         double data = 0;
-        int data_int = 0;
+        double data_int = 0;
 
         // Only the lexer calls this, so name holds just digits and at most one dot.
         while (num < name.Length && name[i] != '.')
@@ -278,8 +278,8 @@ class CMathOperator
     // f ( ( x ), ( x ) )
     static public double CG_pow(double left, double right)//основание степени, степень
     {
-        // Any base near zero returns 1, whatever the exponent.
-        if (IsNull(left))
+        // Any exponent near zero returns 1, whatever the base.
+        if (IsNull(right))
             return 1;
         else if (left < 0) // отрицательное основание
         {

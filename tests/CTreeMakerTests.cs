@@ -24,6 +24,17 @@ public class CTreeMakerTests
     [InlineData("e", Math.E)]
     [InlineData("0. + .5", 0.5)]
     [InlineData("12.25", 12.25)]
+    [InlineData("10-5-2", 3)]
+    [InlineData("-5-3", -8)]
+    [InlineData("8/4/2", 1)]
+    [InlineData("10--5", 15)]
+    [InlineData("+10---15", -5)]
+    [InlineData("-2*3", -6)]
+    [InlineData("1-2*3-4", -9)]
+    [InlineData("10 - 5 + 2 - 1", 6)]
+    [InlineData("pow(0,2)", 0)]
+    [InlineData("pow(-2,0)", 1)]
+    [InlineData("3000000000+1", 3000000001)]
     public void Evaluates(string code, double expected)
     {
         Assert.Equal(expected, Calculate(code), 9);
