@@ -35,7 +35,7 @@ public class ProgramTests
         string output = Run("1+2*3\nfig\n\nhelp\nrool\ntest\nclr\nquit\n1+1\n");
 
         Assert.StartsWith(Start + "7\nCL: ошибка : не известный оператор : \"fig\"\n для помощи напишите \"help\" \nCL: CL: " + Rools, output);
-        Assert.Contains("CL: " + CMathOperator.Help().Replace("\r\n", "\n") + "\nCL: TEST : \n", output);
+        Assert.Contains("CL: " + CMathOperator.Help() + "\nCL: TEST : \n", output);
         Assert.Contains("CL:   10/0  \nошибка : делить на ноль нельзя\n", output);
         Assert.EndsWith("END TEST\nCL: CL: ", output);
     }
