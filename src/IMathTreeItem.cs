@@ -15,7 +15,7 @@ class Program
         while (true)
         {
             // Any parse or evaluation error is printed and the loop goes on with the next line.
-            // Only "quit" or "exit" end the loop.
+            // Only "quit", "exit" or the end of the input end the loop.
             try
             {
                 Console.Out.Write("CL: ");
@@ -26,7 +26,7 @@ class Program
                     if (line == "rool")
                         Console.Out.WriteLine(CMathOperator.Help());
                     else
-                        if (line == "quit")
+                        if (line == "quit" || line == null)
                             break;
                         else
                             if (line == "exit")

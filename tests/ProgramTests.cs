@@ -45,4 +45,10 @@ public class ProgramTests
     {
         Assert.Equal(Start, Run("exit\n1+1\n"));
     }
+
+    [Fact]
+    public void EndOfInputEndsTheLoop()
+    {
+        Assert.Equal(Start + "2\nCL: ", Run("1+1\n"));
+    }
 }
