@@ -338,11 +338,11 @@ class CMathOperator
     // f
     static public double CG_pi(double left, double right)
     {
-        return 3.141592653589793;
+        return Math.PI;
     }
     static public double CG_e(double left, double right)
     {
-        return 2.718281828459045;
+        return Math.E;
     }
 
     static public string Help()
