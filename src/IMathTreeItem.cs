@@ -388,10 +388,9 @@ class CMathOperator
 class CMain
 {
     static void Main(string[] args)
-    { {
+    {
         Program pg = new Program();
         pg.StartCalculator();
-    }
     }
 }
 /// <summary>
