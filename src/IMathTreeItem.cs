@@ -11,7 +11,7 @@ class Program
         string line;
         Console.Out.WriteLine("Запустился \"Calculator\"");
         // Shows the command list once, before the first prompt.
-        PrintRools();
+        PrintCommands();
         while (true)
         {
             // Any parse or evaluation error is printed and the loop goes on with the next line.
@@ -21,7 +21,7 @@ class Program
                 Console.Out.Write("CL: ");
                 line = Console.In.ReadLine();
                 if (line == "help")
-                    PrintRools();
+                    PrintCommands();
                 else
                     if (line == "rool")
                         Console.Out.WriteLine(CMathOperator.Help());
@@ -85,7 +85,7 @@ class Program
         }
         Console.Out.WriteLine("END TEST");
     }
-    private void PrintRools()
+    private void PrintCommands()
     {
         Console.Out.WriteLine("команды \"CL:\"");
         Console.Out.WriteLine("\"help\" - помощь");
@@ -150,9 +150,9 @@ class CCodeItem
         "log",      // log
         "pi",       // pi
         "e",        // e
-        "(",        // brasket_left (
+        "(",        // bracket_left (
         ",",        // comma
-        ")",        // brasket_right )
+        ")",        // bracket_right )
     };
     public double data;
     public int type;
@@ -316,17 +316,17 @@ class CMathOperator
     }
     static public double CG_tg(double left, double right)
     {
-        double too = Math.Cos(left);
-        if (IsNull(too))
+        double cos = Math.Cos(left);
+        if (IsNull(cos))
             throw new Exception("tg этого числа не существует : " + left);//функция не определенна
-        return Math.Sin(left) / too;
+        return Math.Sin(left) / cos;
     }
     static public double CG_ctg(double left, double right)
     {
-        double too = Math.Sin(left);
-        if (IsNull(too))
+        double sin = Math.Sin(left);
+        if (IsNull(sin))
             throw new Exception("ctg этого числа не существует : " + left);//функция не определенна
-        return Math.Cos(left) / too;
+        return Math.Cos(left) / sin;
     }
     static public double CG_ln(double left, double right)
     {
@@ -487,7 +487,7 @@ class CAnalyzer
                 str_temp.Remove(0, str_temp.Length);
                 str_temp.Append('0');
                 str_temp.Append('.');
-                q_oi = new OperatorItem(qNUM_afte1);
+                q_oi = new OperatorItem(qNUM_after_leading_dot);
                 return true;
             case '(':
                 codeItems.Add(new CCodeItem(c.ToString(), (int)CI.unknown));
@@ -552,7 +552,7 @@ class CAnalyzer
         else if (c == '.')
         {
             str_temp.Append(c);
-            q_oi = new OperatorItem(qNUM_afte);
+            q_oi = new OperatorItem(qNUM_after);
             return true;
         }
         codeItems.Add(new CCodeItem(str_temp.ToString(), (int)CI.data));
@@ -560,7 +560,7 @@ class CAnalyzer
         return false;
 
     }
-    private bool qNUM_afte(char c)
+    private bool qNUM_after(char c)
     {
         if ('0' <= c && c <= '9')
         {
@@ -571,12 +571,12 @@ class CAnalyzer
         q_oi = new OperatorItem(q0);
         return false;
     }
-    private bool qNUM_afte1(char c)
+    private bool qNUM_after_leading_dot(char c)
     {
         if ('0' <= c && c <= '9')
         {
             str_temp.Append(c);
-            q_oi = new OperatorItem(qNUM_afte);
+            q_oi = new OperatorItem(qNUM_after);
             return true;
         }
         // A lone "." with no digits on either side is rejected.
