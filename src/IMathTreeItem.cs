@@ -198,22 +198,20 @@ class CCodeItem
     /// </summary>
     private double MyAToDouble(string name)
     {
-        int num = 0;
         int i = 0;
         double data = 0;
         double data_int = 0;
 
         // Only the lexer calls this, so name holds just digits and at most one dot.
-        while (num < name.Length && name[i] != '.')
+        while (i < name.Length && name[i] != '.')
         {
             data_int *= 10;
             data_int += (name[i] - '0');
 
             i++;
-            num++;
         }
         // No dot was found, so the value is the integer part alone.
-        if (num == name.Length)
+        if (i == name.Length)
         {
             data += data_int;
             return data;
@@ -221,17 +219,15 @@ class CCodeItem
 
         // Moves past the dot. A trailing dot, as in "0.", adds no fraction.
         i++;
-        num++;
 
         double data_doub = 0.1;
 
-        while (num < name.Length)
+        while (i < name.Length)
         {
             data += data_doub * (name[i] - '0');
             data_doub /= 10;
 
             i++;
-            num++;
         }
         data += data_int;
 
